@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Specialized;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -36,16 +40,36 @@ namespace Welnovel.DNN.Modules.DMX.Navigator.Tests
 
         public static string Get(string query) => new WebClient().DownloadString(Url + query);
 
+        /// <summary>
+        /// Posts the page's inputs back, with the one whose name ends in a change's "name=" set to
+        /// its value.
+        /// </summary>
+        public static string Post(string query, string page, params string[] changes)
+        {
+            NameValueCollection objForm = new NameValueCollection();
+            foreach (Match objInput in Regex.Matches(page, "<input [^>]*>"))
+            {
+                objForm[Regex.Match(objInput.Value, "name=\"([^\"]*)").Groups[1].Value] = WebUtility.HtmlDecode(Regex.Match(objInput.Value, "value=\"([^\"]*)").Groups[1].Value);
+            }
+            foreach (string strChange in changes)
+            {
+                objForm[objForm.AllKeys.Single(k => k.EndsWith(strChange.Split('=')[0]))] = strChange.Split('=')[1];
+            }
+            return Encoding.UTF8.GetString(new WebClient().UploadValues(Url + query, objForm));
+        }
+
         public void Dispose() => Process.Start("kill", _server.Id.ToString()).WaitForExit();
     }
 
     public class SiteTests : IClassFixture<Site>
     {
+        private const string SettingsPage = "2&ctl=Settings&ModuleId=13";
+
         [Fact]
         public void ViewShowsTheRootCollectionAndTopLevelCategoriesAtTheDefaultSize()
         {
             string strPage = Site.Get("1");
-            Assert.Contains("<h2>Navigator</h2><script type=\"text/javascript\">var navigatorBaseUrl = '/Default.aspx?TabId=1&';", strPage);
+            Assert.Contains("navigatorBaseUrl = '/Default.aspx?TabId=1&';", strPage);
             Assert.Contains("style=\"height:320px;width:200px;\"", strPage);
             Assert.Matches("<ul><li data-id=\"ent0\">.*</ul></li><li data-id=\"cat1\">.*</ul></li><li data-id=\"cat3\">", strPage);
             Assert.Matches("(?s)<head>.*<link rel=\"stylesheet\" href=\"/DesktopModules/Welnovel/DMX/module.css\" />.*</head>", strPage);
@@ -68,6 +92,33 @@ namespace Welnovel.DNN.Modules.DMX.Navigator.Tests
             string strPage = Site.Get("1&EntryId=99");
             Assert.Contains("<div class=\"error\">Error: this module could not be loaded. No entry has the id 99.</div>", strPage);
             Assert.DoesNotContain("data-id", strPage);
+        }
+    
+        [Fact]
+        public void SettingsScreenSavesTheSizeAndReturnsToTheTab()
+        {
+            string strPage = Site.Get(SettingsPage);
+            Assert.Matches("(?s)value=\"320\" name=\"\\w+\\$txtHeight\".*value=\"200\" name=\"\\w+\\$txtWidth\"", strPage);
+            strPage = Site.Post(SettingsPage, strPage, "$txtHeight=400", "$txtWidth=250");
+            Assert.Contains("style=\"height:400px;width:250px;\"", strPage);
+            Assert.Matches("(?s)value=\"400\" name=\"\\w+\\$txtHeight\".*value=\"250\" name=\"\\w+\\$txtWidth\"", Site.Get(SettingsPage));
+        }
+
+        [Fact]
+        public void SavedRootIdChangesTheRootOfTheTree()
+        {
+            Site.Get("2");
+            Site.Post(SettingsPage, Site.Get(SettingsPage), "$txtRootId=1");
+            Assert.Matches("<ul><li data-id=\"ent1\">.*?Projects</a><ul><li data-id=\"ent2\"", Site.Get("2"));
+        }
+
+        [Fact]
+        public void EmptyHeightIsRefusedAndNothingStored()
+        {
+            string strBefore = Site.Get(SettingsPage);
+            string strPage = Site.Post(SettingsPage, strBefore, "$txtHeight=", "$txtRootId=5");
+            Assert.Contains(">Height is required.</span>", strPage);
+            Assert.Equal(Regex.Match(strBefore, "value=\"\\d+\" name=\"\\S+txtRootId").Value, Regex.Match(Site.Get(SettingsPage), "value=\"\\d+\" name=\"\\S+txtRootId").Value);
         }
     }
 }

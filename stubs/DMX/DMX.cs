@@ -1,6 +1,5 @@
-// Stand-in for the parent document module: its entries and categories from App_Data/DMX.xml,
-// the request query, module settings, user, content provider and settings control that the
-// navigator calls.
+// Stand-in for the parent document module (Welnovel.DNN.Modules.DMX.*), over its entries and
+// categories in App_Data/DMX.xml.
 using System;
 using System.Collections;
 using System.Collections.Generic;
