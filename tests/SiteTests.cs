@@ -17,10 +17,7 @@ namespace Welnovel.DNN.Modules.DMX.Navigator.Tests
     {
         private const string Url = "http://127.0.0.1:8090/Default.aspx?TabId=";
 
-        private readonly Process _server = Process.Start(new ProcessStartInfo("env", "NOBUILD=1 PORT=8090 FCGI_PORT=9090 " + AppDomain.CurrentDomain.BaseDirectory + "/../../../example/run")
-        {
-            UseShellExecute = false
-        });
+        private readonly Process _server = Process.Start(new ProcessStartInfo("env", "NOBUILD=1 PORT=8090 FCGI_PORT=9090 " + AppDomain.CurrentDomain.BaseDirectory + "/../../../example/run") { UseShellExecute = false });
 
         public Site()
         {
@@ -84,6 +81,16 @@ namespace Welnovel.DNN.Modules.DMX.Navigator.Tests
         public void RequestSelectsItsNodeWithItsBranchLoaded(string query, string nodeId)
         {
             Assert.Matches("<li data-id=\"" + nodeId + "\" class=\"selected\"", Site.Get("1" + query));
+        }
+
+        [Fact]
+        public void NodeClickGoesToTheBaseUrlWithTheNodesId()
+        {
+            Process objNode = Process.Start(new ProcessStartInfo("node") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            objNode.StandardInput.Write("var window = { location: {} }, navigatorBaseUrl = 'B?';" + new WebClient().DownloadString("http://127.0.0.1:8090/DesktopModules/Welnovel/DMX/Addons/Navigator/Navigator.js")
+                + "navigatorNodeSelect('ent3'); console.log(window.location.href); navigatorNodeSelect('cat2'); console.log(window.location.href);");
+            objNode.StandardInput.Close();
+            Assert.Equal("B?EntryId=3\nB?CategoryId=2\n", objNode.StandardOutput.ReadToEnd());
         }
 
         [Fact]

@@ -54,9 +54,6 @@ namespace DotNetNuke.Entities.Modules
             ModuleSettings = new Hashtable(e.Elements("Setting").ToDictionary(s => (string)s.Attribute("Name"), s => (string)s.Attribute("Value")))
         }).ToDictionary(m => m.ModuleID);
 
-        /// <summary>
-        /// Null where no module has this id.
-        /// </summary>
         public ModuleInfo GetModule(int ModuleId) => _modules.TryGetValue(ModuleId, out ModuleInfo objModule) ? objModule : null;
 
         public Dictionary<int, ModuleInfo> GetTabModules(int TabId) => _modules.Values.Where(m => m.TabID == TabId).ToDictionary(m => m.ModuleID);
