@@ -37,10 +37,14 @@ namespace Welnovel.DNN.Modules.DMX.Entities.Entries
         #region Methods
 
         /// <summary>
-        /// The entry or category of node "entN" or "catN"; null where none has the id.
+        /// The entries for a node "entN", the categories for a node "catN".
         /// </summary>
-        private static XElement FindNode(string NodeId) =>
-            _data.Elements(NodeId.StartsWith("ent") ? "Entry" : "Category").FirstOrDefault(e => (string)e.Attribute("Id") == NodeId.Substring(3));
+        private static IEnumerable<XElement> ItemsOfKind(string NodeId) => _data.Elements(NodeId.StartsWith("ent") ? "Entry" : "Category");
+
+        /// <summary>
+        /// The entry or category of the node; null where none has the id.
+        /// </summary>
+        private static XElement FindNode(string NodeId) => ItemsOfKind(NodeId).FirstOrDefault(e => (string)e.Attribute("Id") == NodeId.Substring(3));
 
         /// <summary>
         /// The node ids of the node and of its ancestors.
@@ -48,9 +52,10 @@ namespace Welnovel.DNN.Modules.DMX.Entities.Entries
         internal static Hashtable GetNodeChain(string NodeId)
         {
             Hashtable objChain = new Hashtable();
-            for (XElement objItem = FindNode(NodeId); objItem != null; objItem = FindNode(NodeId.Substring(0, 3) + objItem.Attribute("Parent").Value))
+            string strPrefix = NodeId.Substring(0, 3);
+            for (XElement objItem = FindNode(NodeId); objItem != null; objItem = FindNode(strPrefix + objItem.Attribute("Parent").Value))
             {
-                objChain[NodeId.Substring(0, 3) + objItem.Attribute("Id").Value] = true;
+                objChain[strPrefix + objItem.Attribute("Id").Value] = true;
             }
             return objChain;
         }
@@ -69,7 +74,7 @@ namespace Welnovel.DNN.Modules.DMX.Entities.Entries
         /// "catN" ("cat-1" gives the top-level categories).
         /// </summary>
         private static IEnumerable<TreeViewNode> ChildNodes(string NodeId) =>
-            _data.Elements(NodeId.StartsWith("ent") ? "Entry" : "Category")
+            ItemsOfKind(NodeId)
                 .Where(e => e.Attribute("Parent").Value == NodeId.Substring(3) && (bool?)e.Attribute("IsCollection") != false)
                 .Select(e => new TreeViewNode { ID = NodeId.Substring(0, 3) + e.Attribute("Id").Value, Text = (string)e.Attribute("Title") });
 
