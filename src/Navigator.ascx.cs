@@ -25,8 +25,6 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
 
         public Navigator()
         {
-            _baseUrl = null;
-            _navigatorSettings = null;
             this.Load += Page_Load;
             this.PreRender += Page_PreRender;
         }
@@ -46,17 +44,15 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
             {
                 if (!IsPostBack)
                 {
-                    ComponentArt.Web.UI.TreeView treeView = tvNavigate;
-
                     // A size of zero or less leaves the tree at its markup or default size.
                     if (this.NavigatorSettings.Height > 0)
                     {
-                        treeView.Height = Unit.Pixel(this.NavigatorSettings.Height);
+                        tvNavigate.Height = Unit.Pixel(this.NavigatorSettings.Height);
                     }
 
                     if (this.NavigatorSettings.Width > 0)
                     {
-                        treeView.Width = Unit.Pixel(this.NavigatorSettings.Width);
+                        tvNavigate.Width = Unit.Pixel(this.NavigatorSettings.Width);
                     }
 
                     // The selection falls back in order: category id first, then entry id 0 as the
@@ -100,9 +96,7 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
         {
             // Registered on every request, postbacks included, while the tree is filled only on
             // the first load and kept in view state afterwards.
-            Page.ClientScript.RegisterClientScriptInclude("navigator",
-                                                                        ResolveUrl("~/DesktopModules/" +
-                                                                                   "Welnovel/DMX/Addons/Navigator/Navigator.js"));
+            Page.ClientScript.RegisterClientScriptInclude("navigator", ResolveUrl("~/DesktopModules/Welnovel/DMX/Addons/Navigator/Navigator.js"));
             DotNetNuke.Web.Client.ClientResourceManagement.ClientResourceManager.RegisterStyleSheet(this.Page, this.ResolveUrl("~/DesktopModules/Welnovel/DMX/module.css"));
         }
 
@@ -150,43 +144,41 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
             // gives category 12; any other remainder throws a FormatException.
             if (selectedId.StartsWith("ent"))
             {
-                otherNodes = (EntryUtils.GetCollectionNodeChain(PortalId, int.Parse(selectedId.Substring(3))));
+                otherNodes = EntryUtils.GetCollectionNodeChain(PortalId, int.Parse(selectedId.Substring(3)));
             }
             else if (selectedId.StartsWith("cat"))
             {
-                otherNodes = (CategoryUtils.GetCategoryNodeChain(PortalId, int.Parse(selectedId.Substring(3))));
+                otherNodes = CategoryUtils.GetCategoryNodeChain(PortalId, int.Parse(selectedId.Substring(3)));
             }
 
             tvNavigate.Nodes.Clear();
 
-            Welnovel.DNN.Modules.DMX.UI.IContentProvider root = new EntriesController();
+            Welnovel.DNN.Modules.DMX.UI.IContentProvider contentProvider = new EntriesController();
 
             DotNetNuke.Entities.Portals.PortalSettings portalSettings = PortalSettings;
-            int rootId = Settings.ModuleSettings.RootId;
             Welnovel.DNN.Modules.DMX.Common.Settings.ModuleSettings moduleSettings = Settings.ModuleSettings;
             // The provider may replace the module settings through the ref parameter, so the
             // result is written back to Settings.
-            List<ComponentArt.Web.UI.TreeViewNode> rootNodes = root.GetRootNodes(ref portalSettings, TabId, ModuleId, rootId, ref moduleSettings, User, User.IsInGodMode);
+            List<ComponentArt.Web.UI.TreeViewNode> rootNodes = contentProvider.GetRootNodes(ref portalSettings, TabId, ModuleId, Settings.ModuleSettings.RootId, ref moduleSettings, User, User.IsInGodMode);
             Settings.ModuleSettings = moduleSettings;
 
-            foreach (ComponentArt.Web.UI.TreeViewNode RootNode in rootNodes)
+            foreach (ComponentArt.Web.UI.TreeViewNode rootNode in rootNodes)
             {
                 // Root nodes with any other id prefix are dropped from the tree.
-                if (RootNode.ID.StartsWith("ent") | RootNode.ID.StartsWith("cat"))
-                {                    
-                        tvNavigate.Nodes.Add(RootNode);
+                if (rootNode.ID.StartsWith("ent") || rootNode.ID.StartsWith("cat"))
+                {
+                    tvNavigate.Nodes.Add(rootNode);
 
-                        // Add the section below every time a node is expanded on the client
-                        portalSettings = PortalSettings;
-                        moduleSettings = Settings.ModuleSettings;
-                        ComponentArt.Web.UI.TreeViewNode node = RootNode;
-                        ComponentArt.Web.UI.TreeView parentTree = null;
-                        // otherNodes carries the chain leading to the selected node, so its branch
-                        // is loaded along with the root contents and FindNodeById below can reach
-                        // it.
-                        root.AddContentsToTreeNode(ref portalSettings, TabId, ModuleId, ref moduleSettings, User, User.IsInGodMode, RootNode.ID, ref parentTree, ref node, ref otherNodes);
-                        Settings.ModuleSettings = moduleSettings;
-                    
+                    // Add the section below every time a node is expanded on the client
+                    portalSettings = PortalSettings;
+                    moduleSettings = Settings.ModuleSettings;
+                    ComponentArt.Web.UI.TreeViewNode node = rootNode;
+                    ComponentArt.Web.UI.TreeView parentTree = null;
+                    // otherNodes carries the chain leading to the selected node, so its branch
+                    // is loaded along with the root contents and FindNodeById below can reach
+                    // it.
+                    contentProvider.AddContentsToTreeNode(ref portalSettings, TabId, ModuleId, ref moduleSettings, User, User.IsInGodMode, rootNode.ID, ref parentTree, ref node, ref otherNodes);
+                    Settings.ModuleSettings = moduleSettings;
                 }
             }
             
