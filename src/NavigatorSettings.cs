@@ -59,14 +59,14 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
     {
         // A cache miss builds the settings from the stored module settings and caches them under
         // the module-specific key.
-        NavigatorSettings router = (NavigatorSettings)DataCache.GetCache(CacheKey(ModuleId));
+        NavigatorSettings objSettings = (NavigatorSettings)DataCache.GetCache(CacheKey(ModuleId));
 
-        if ((router == null))
+        if (objSettings == null)
         {
-            router = new NavigatorSettings(ModuleId);
-            DataCache.SetCache(CacheKey(ModuleId), router);
-          }
-        return router;
+            objSettings = new NavigatorSettings(ModuleId);
+            DataCache.SetCache(CacheKey(ModuleId), objSettings);
+        }
+        return objSettings;
     }
 
     private static string CacheKey(int ModuleId)
