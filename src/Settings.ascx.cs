@@ -17,12 +17,12 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
     {
         protected UserControl plHeight;
         protected TextBox txtHeight;
-        protected CompareValidator Comparevalidator1;
-        protected RequiredFieldValidator Requiredfieldvalidator1;
+        protected CompareValidator cvHeight;
+        protected RequiredFieldValidator rfvHeight;
         protected UserControl plWidth;
         protected TextBox txtWidth;
-        protected CompareValidator Comparevalidator2;
-        protected RequiredFieldValidator Requiredfieldvalidator2;
+        protected CompareValidator cvWidth;
+        protected RequiredFieldValidator rfvWidth;
         protected Welnovel.DNN.Modules.DMX.Controls.Admin.Settings ctlDmxSettings;
 
         #region Constructors
@@ -46,7 +46,7 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
             {
                 // Filled only on the first request so that values the user edits are not
                 // overwritten on postback.
-                if ((this.Page.IsPostBack == false))
+                if (!this.Page.IsPostBack)
                 {
                     ctlDmxSettings.LoadSettings();
 
@@ -56,8 +56,6 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
 
                     txtHeight.Text = navSettings.Height.ToString();
                     txtWidth.Text = navSettings.Width.ToString();
-
-                    navSettings = null;
                 }
             }
 			catch (Exception exc)
@@ -95,7 +93,7 @@ namespace Welnovel.DNN.Modules.DMX.Navigator
                 // entry is cleared by SaveSettings.
                 Cache.Remove(strCacheKey);
 
-                // re-direct back to the main settings screen
+                // re-direct back to the module's page
                 Response.Redirect(DotNetNuke.Common.Globals.NavigateURL(), true);
             }
             catch (Exception exc)
