@@ -15,7 +15,9 @@ namespace Welnovel.DNN.Modules.DMX.Navigator.Tests
     /// </summary>
     public class Site : IDisposable
     {
-        private const string Url = "http://127.0.0.1:8090/Default.aspx?TabId=";
+        public const string Root = "http://127.0.0.1:8090/";
+
+        private const string Url = Root + "Default.aspx?TabId=";
 
         private readonly Process _server = Process.Start(new ProcessStartInfo("env", "NOBUILD=1 PORT=8090 FCGI_PORT=9090 " + AppDomain.CurrentDomain.BaseDirectory + "/../../../example/run") { UseShellExecute = false });
 
@@ -87,7 +89,7 @@ namespace Welnovel.DNN.Modules.DMX.Navigator.Tests
         public void NodeClickGoesToTheBaseUrlWithTheNodesId()
         {
             Process objNode = Process.Start(new ProcessStartInfo("node") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-            objNode.StandardInput.Write("var window = { location: {} }, navigatorBaseUrl = 'B?';" + new WebClient().DownloadString("http://127.0.0.1:8090/DesktopModules/Welnovel/DMX/Addons/Navigator/Navigator.js")
+            objNode.StandardInput.Write("var window = { location: {} }, navigatorBaseUrl = 'B?';" + new WebClient().DownloadString(Site.Root + "DesktopModules/Welnovel/DMX/Addons/Navigator/Navigator.js")
                 + "navigatorNodeSelect('ent3'); console.log(window.location.href); navigatorNodeSelect('cat2'); console.log(window.location.href);");
             objNode.StandardInput.Close();
             Assert.Equal("B?EntryId=3\nB?CategoryId=2\n", objNode.StandardOutput.ReadToEnd());
@@ -100,7 +102,7 @@ namespace Welnovel.DNN.Modules.DMX.Navigator.Tests
             Assert.Contains("<div class=\"error\">Error: this module could not be loaded. No entry has the id 99.</div>", strPage);
             Assert.DoesNotContain("data-id", strPage);
         }
-    
+
         [Fact]
         public void SettingsScreenSavesTheSizeAndReturnsToTheTab()
         {
